@@ -19,7 +19,7 @@ namespace WordScannerPluginInstaller
             {
                 //get full Path of the plugin install Folder
                 strPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-                strPath = strPath.Substring(8).Replace("/", "\\");
+                strPath = new Uri(strPath).LocalPath.Replace("/", "\\");
 
                 //get path od the Temporary folder
                 strFolder = strPath.Substring(0, strPath.LastIndexOf("\\")) + "\\Temporary";
